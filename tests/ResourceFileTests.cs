@@ -57,7 +57,7 @@ namespace Tests
         }
 
         [Fact]
-        public void SaveFile_BadEntry_ThrowsNamingItAndKeepsEntriesBefore()
+        public void SaveFile_BadEntryOrUnwritablePath_Throws()
         {
             string path = Path.Combine(_dir, "bad.resx");
 
@@ -66,6 +66,7 @@ namespace Tests
             Assert.Equal("key: '', value: 'bad', comment 'c2'", ex.Message);
             Assert.IsType<ArgumentException>(ex.InnerException);
             Assert.Equal(new[] { Entry("good", "g", "c1") }, _parser.LoadFile(path).ToList());
+            Assert.ThrowsAny<Exception>(() => _parser.SaveFile(Path.Combine(_dir, "missing", "empty.resx"), new Tuple<string, string, string>[0]));
         }
 
         [Fact]

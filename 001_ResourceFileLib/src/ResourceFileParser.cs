@@ -75,6 +75,7 @@ namespace ResourceFileLib
             string text = "";
             string comment = "";
             int result = 0;
+            bool failed = false;
 
             ResXResourceWriter resxw = null;
             try
@@ -100,6 +101,7 @@ namespace ResourceFileLib
                 {
                     // Cancellation is also wrapped here, so callers see a general Exception rather
                     // than OperationCanceledException.
+                    failed = true;
                     throw new Exception($"key: '{key}', value: '{text}', comment '{comment}'", ex);
                 }
                 finally
@@ -107,10 +109,11 @@ namespace ResourceFileLib
                     try
                     {
                         // Generate runs even after a failure or cancellation, so entries added
-                        // before it are still written; its own errors are discarded.
+                        // before it are still written; its own errors are discarded only then, so
+                        // they don't hide that failure.
                         resxw.Generate();
                     }
-                    catch
+                    catch when (failed)
                     {
                     }
                 }
