@@ -66,6 +66,7 @@ namespace Tests
             Assert.Equal("key: '', value: 'bad', comment 'c2'", ex.Message);
             Assert.IsType<ArgumentException>(ex.InnerException);
             Assert.Equal(new[] { Entry("good", "g", "c1") }, _parser.LoadFile(path).ToList());
+            // With no entries Generate is the first call that writes the file, so the error thrown here is its own.
             Assert.ThrowsAny<Exception>(() => _parser.SaveFile(Path.Combine(_dir, "missing", "empty.resx"), new Tuple<string, string, string>[0]));
         }
 
