@@ -22,9 +22,9 @@ namespace ServiceLocator
             _listStringFileParserService = new Dictionary<string, IStringFileParser>();
             var query = from s in list
                         select s;
-            foreach (var val in query)
+            foreach (var entry in query)
             {
-                _listStringFileParserService.Add(val.Key, val.Value);
+                _listStringFileParserService.Add(entry.Key, entry.Value);
             }
         }
 
@@ -36,26 +36,26 @@ namespace ServiceLocator
 
         public IStringFileParser Select(string key)
         {
-            IStringFileParser ss;
-            // An unknown key leaves ss null, so callers must check for null.
-            lock (_lock) { _listStringFileParserService.TryGetValue(key, out ss); }
-            return ss;
+            IStringFileParser parser;
+            // An unknown key leaves parser null, so callers must check for null.
+            lock (_lock) { _listStringFileParserService.TryGetValue(key, out parser); }
+            return parser;
         }
 
         public IEnumerable<string> GetKeys()
         {
-            IEnumerable<string> ss;
+            IEnumerable<string> keys;
             // Keys and Values are live views, not snapshots; enumeration happens after the lock is
             // released.
-            lock (_lock) { ss = _listStringFileParserService.Keys; }
-            return ss;
+            lock (_lock) { keys = _listStringFileParserService.Keys; }
+            return keys;
         }
 
         public IEnumerable<IStringFileParser> GetValues()
         {
-            IEnumerable<IStringFileParser> ss;
-            lock (_lock) { ss = _listStringFileParserService.Values; }
-            return ss;
+            IEnumerable<IStringFileParser> parsers;
+            lock (_lock) { parsers = _listStringFileParserService.Values; }
+            return parsers;
         }
     }
 
