@@ -118,10 +118,6 @@ namespace ResourceFileLib
                     }
                 }
             }
-            catch
-            {
-                throw;
-            }
             finally
             {                
                 resxw?.Close();
